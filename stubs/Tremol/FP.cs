@@ -244,7 +244,11 @@ namespace Tremol
             return total;
         });
 
-        public decimal Due() => Cmd(() => Math.Max(0, Current().Total - Current().Paid));
+        public decimal Due() => Cmd(() =>
+        {
+            var d = Current();
+            return Math.Max(0, d.Total - d.Paid);
+        });
 
         public void Pay(int type, decimal amount) => Cmd(() =>
         {
