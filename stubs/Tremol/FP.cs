@@ -121,10 +121,16 @@ namespace Tremol
 
         void Cmd(Action command) => Cmd(() => { command(); return 0; });
 
+        /// <summary>Prints past the open receipt, as reprints, copies and the drawer do.</summary>
+        static void Out(IEnumerable<string> lines)
+        {
+            foreach (var s in lines) Console.WriteLine("ECR| " + s);
+        }
+
         void Print(string s)
         {
             doc?.Text.Add(s);
-            if (doc == null || !doc.Deferred) Console.WriteLine("ECR| " + s);
+            if (doc == null || !doc.Deferred) Out(new[] { s });
         }
 
         void Print(string name, decimal v) => Print(Row(name, v));
@@ -283,15 +289,15 @@ namespace Tremol
             Print(d.Time.ToString("dd-MM-yyyy HH:mm") + (d.Fiscal ? "  MF " + FactoryNumber : ""));
             journal.Add(d);
             doc = null;
-            if (d.Deferred) d.Text.ForEach(s => Console.WriteLine("ECR| " + s));
-            if (copy) new[] { "*** KOPYA ***" }.Concat(d.Text).ToList().ForEach(s => Console.WriteLine("ECR| " + s));
+            if (d.Deferred) Out(d.Text);
+            if (copy) Out(new[] { "*** KOPYA ***" }.Concat(d.Text));
         });
 
         public void CancelReceipt() => Cmd(() =>
         {
             Current();
             doc = null;
-            Console.WriteLine("ECR| *** FIS IPTAL ***");
+            Out(new[] { "*** FIS IPTAL ***" });
         });
 
         /// <summary>Cash received on account (amount above 0) or paid out (below 0).</summary>
@@ -307,7 +313,7 @@ namespace Tremol
             CloseReceipt("R", false);
         });
 
-        public void OpenDrawer() => Cmd(() => Console.WriteLine("ECR| [CEKMECE ACILDI]"));
+        public void OpenDrawer() => Cmd(() => Out(new[] { "[CEKMECE ACILDI]" }));
 
         /// <summary>Font "0" empties the food footer buffer; any other adds a footer line.</summary>
         public void FoodFooter(string font, string style, string text) => Cmd(() =>
@@ -363,8 +369,7 @@ namespace Tremol
             if (zNumber != "" && !int.TryParse(zNumber, out zz) || !int.TryParse(from, out a) || !int.TryParse(to, out b)) throw Bad("number");
             var docs = journal.Where(d => d.Fiscal && d.Z == zz && d.No >= a && d.No <= b).ToList();
             if (docs.Count == 0) throw Bad("not in the journal");
-            foreach (var d in docs)
-                new[] { asDuplicate ? "*** DUPLICATE ***" : "*** EKU KOPYASI ***" }.Concat(d.Text).ToList().ForEach(s => Console.WriteLine("ECR| " + s));
+            foreach (var d in docs) Out(new[] { asDuplicate ? "*** DUPLICATE ***" : "*** EKU KOPYASI ***" }.Concat(d.Text));
             duplicate |= asDuplicate;
         });
 
