@@ -81,6 +81,9 @@ namespace BmsDll4Delphi.Tests
         public void DiscountsAdditionsAndChargesChangeWhatIsDue()
         {
             Sale();
+            ecr.DiscountAddition(4, "INDIRIM", 50, true, false);
+            ecr.voidLast();
+            Assert.Equal(47.25m, ecr.TSubtotal(false, false, 0, false));
             Assert.Equal(-9.45m, ecr.DiscountAddition(4, "INDIRIM", 20, true, false));
             Assert.Equal(6.45m, ecr.DiscountAddition(3, "ARTIRIM", 20, true, false));
             Assert.Equal(-5m, ecr.DiscountAddition(0, "KUPON", 5, false, false));

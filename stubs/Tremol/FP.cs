@@ -53,7 +53,7 @@ namespace Tremol
             public bool discountApplied, IsOnline;
         }
 
-        class Line { public string Name, Group; public int Tax; public decimal Amount; }
+        class Line { public string Name, Group; public int Tax, Step; public decimal Amount; } // Step: the lines one command added share it
 
         class Doc
         {
@@ -198,7 +198,7 @@ namespace Tremol
             if (d.Payments.Count > 0) throw State("payment has started");
             decimal amount = Money(price * quantity);
             if (d.Kind != 'I' && d.Total + amount > ReceiptAmountLimit) throw Bad("over the receipt amount limit");
-            d.Lines.Add(new Line { Name = name, Group = group, Tax = g, Amount = amount });
+            d.Lines.Add(new Line { Name = name, Group = group, Tax = g, Step = d.Lines.Count, Amount = amount });
             if (quantity != 1) Print(quantity.ToString("0.###", CultureInfo.InvariantCulture) + " " + measure + " X " + F(price));
             Print(g == 0 ? name : name + " %" + TaxRates[g - 1].ToString("0"), amount);
             return amount;
@@ -215,8 +215,9 @@ namespace Tremol
             var d = Current();
             if (d.Lines.Count == 0 || d.Payments.Count > 0) throw State("nothing to void");
             var l = d.Lines.Last();
-            d.Lines.Remove(l);
-            Print("DUZELTME " + l.Name, -l.Amount);
+            decimal undone = d.Lines.Where(x => x.Step == l.Step).Sum(x => x.Amount);
+            d.Lines.RemoveAll(x => x.Step == l.Step);
+            Print("DUZELTME " + l.Name, -undone);
         });
 
         /// <summary>Kinds 0, 1, 4, 5 act on the subtotal, 2 and 3 on the last sale; even kinds discount, odd ones add.</summary>
@@ -232,11 +233,12 @@ namespace Tremol
             // Spread over the tax groups of the lines it acts on; the last group takes the rounding.
             var groups = lines.GroupBy(l => l.Tax).Select(g => new { g.Key, Sum = g.Sum(l => l.Amount) }).Where(g => g.Sum != 0).ToList();
             decimal left = amount;
+            int step = d.Lines.Count;
             foreach (var g in groups)
             {
                 decimal share = g == groups.Last() ? left : Money(amount * g.Sum / basis);
                 left -= share;
-                d.Lines.Add(new Line { Name = name, Group = "", Tax = g.Key, Amount = share });
+                d.Lines.Add(new Line { Name = name, Group = "", Tax = g.Key, Step = step, Amount = share });
             }
             Print(name, amount);
             return amount;
