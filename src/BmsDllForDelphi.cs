@@ -1,6 +1,7 @@
 using System;
 using BmsSdkDLL;
 using System.IO;
+using System.Net.Sockets;
 using System.Text;
 using System.Windows.Forms;
 using ParkApp_demo;
@@ -285,17 +286,17 @@ namespace BmsDll4Delphi
                 else if (responseId == 272) { response.Add("[PrinterNoPaper][Kagit Bitti]");  response.Add("[DeviceCoverOpen][Cihaz Kapaklari Açik]"); }
                 else if (responseId == 273) response.Add("[PrinterLowVoltage][Printer Voltaji Düsük]");
                 else if (responseId == 274) response.Add("[BUSY_PARAMETERS][BUSY_PARAMETERS]");
-                else if (ex.Message == "Nesne başvurusu bir nesnenin örneğine ayarlanmadı.") {
+                else if (ex is NullReferenceException) {
                     response.Add("[OTHER-NotIsCoupling][Kasaya Ulaşılamıyor!]");
                     // Clearing isCoupling and checkConnectionId marks the link as lost, so later
                     // coupling checks and checkConnectCoupling status calls reflect the lost
                     // connection.
                     lib.isCoupling = false; lib.checkConnectionId = 0;
                 }
-                else if (ex.Message == "Aktarma bağlantısına veriler yazılamadı: Varolan bir bağlantı uzaktaki bir ana bilgisayar tarafından zorla kapatıldı.") {
+                else if (ex is IOException && (ex.InnerException as SocketException)?.SocketErrorCode == SocketError.ConnectionReset) {
                     response.Add("[OTHER-NotIsCoupling][Kasaya Ulaşılamıyor!]");
                     lib.isCoupling = false; lib.checkConnectionId = 0;
-                } else if (ex.Message == "Aktarma bağlantısına veriler yazılamadı: Kurulan bir bağlantı, ana bilgisayarınızdaki yazılım tarafından iptal edildi.") {
+                } else if (ex is IOException && (ex.InnerException as SocketException)?.SocketErrorCode == SocketError.ConnectionAborted) {
                     response.Add("[OTHER-NotIsCoupling][Kasaya Ulaşılamıyor!]");
                     lib.isCoupling = false; lib.checkConnectionId = 0;
                 }
@@ -1421,17 +1422,18 @@ namespace BmsDll4Delphi
     public string getFiscalInformation(out UInt32 rcp_num, out UInt32 z_num, out UInt32 eku_num) {
         string DateTimeLastFiscRec = "";
         // The date of the last fiscal receipt is fetched but dropped. The result looks like
-        // "rcp-z-eku", for example "15-3-2".
-        getFiscalInformation(out rcp_num, out z_num, out eku_num, out DateTimeLastFiscRec);
-        string returnValue = rcp_num.ToString() + "-" + z_num.ToString() + "-" + eku_num.ToString();
+        // "rcp-z-eku", for example "15-3-2", or is the SDK's error code as the overload below gives it.
+        string returnValue = getFiscalInformation(out rcp_num, out z_num, out eku_num, out DateTimeLastFiscRec);
+        if (returnValue.Contains("-")) returnValue = rcp_num.ToString() + "-" + z_num.ToString() + "-" + eku_num.ToString();
         return returnValue;
     }
 
     public string getFiscalInformation(out UInt32 rcp_num, out UInt32 z_num, out UInt32 eku_num,out string DateTimeLastFiscRec)
     {
         string returnValue = "";
-        // The SDK result code is ignored, and the out values are formatted whatever it was.
+        // A nonzero SDK result code is returned in place of the out values.
         int result = BmsSdkLib.getFiscalInformation(out rcp_num, out z_num, out eku_num, out DateTimeLastFiscRec); 
+        if (result != 0) return result.ToString();
         returnValue = rcp_num.ToString() + "-" + z_num.ToString() + "-" + eku_num.ToString()+"-"+DateTimeLastFiscRec;
 
         return returnValue;
@@ -1560,10 +1562,8 @@ namespace BmsDll4Delphi
                 }
             }
 
-            // The device path is targetDirectory, then a backslash, then fileToPushToDevice
-            // exactly as given. A full local path therefore ends up embedded whole in the device
-            // path.
-            string strDest1 = targetDirectory +"\\"+ fileToPushToDevice;     
+            // The device path is targetDirectory, then a backslash, then the file's name alone.
+            string strDest1 = targetDirectory +"\\"+ Path.GetFileName(fileToPushToDevice);     
             BmsSdkLib.fp.SendFile(strDest1, binData);
 
         }
@@ -1649,9 +1649,7 @@ namespace BmsDll4Delphi
         {
             if (lib.checkGMP3Coupling())
             {
-                // The SDK result is not checked; 0 is returned whenever no exception occurs.
-                BmsSdkLib.voidLastPayment();
-                return 0;
+                return BmsSdkLib.voidLastPayment();
             }
             else
                 return Parameters.returnCode.Error_NotConnectCoupling;

@@ -105,6 +105,7 @@ namespace BmsDll4Delphi.Tests
             ecr.openReceipt(64, false);
             Assert.Equal(257m, ecr.SellItem("SU", "1", "AD", 0, 1));
             Assert.Equal(257, ecr.SellDep(9, "KEK", 0, 0, 1));
+            Assert.Equal(261, ecr.voidLastPayment());
             ecr.setShowErrorLogMessage(true);
             int code = 0;
             Assert.Equal(1, ClosingMessageBoxes(() => code = ecr.payInCash(-1)));

@@ -103,7 +103,8 @@ namespace Tremol
         static string Row(string name, decimal v) => string.Format("{0,-22}{1,10}", name, F(v));
         static FPException Bad(string what) => new FPException(257, "BAD_INPUT_DATA: " + what);
         static FPException State(string what) => new FPException(261, "BAD_RECEIPT: " + what);
-        static string Key(string path) => path.Substring(path.LastIndexOfAny(new[] { '\\', '/' }) + 1).ToLowerInvariant();
+        /// <summary>A file's name on the register: the part of its path after the last '\', the register's separator.</summary>
+        static string Key(string path) => path.Substring(path.LastIndexOf('\\') + 1).ToLowerInvariant();
         static decimal Vat(int g, decimal amount) => g == 0 ? 0 : Money(amount * TaxRates[g - 1] / (100 + TaxRates[g - 1]));
 
         /// <summary>Runs a command: refused with 271 while the port is closed; LastError is 0 after success.</summary>
