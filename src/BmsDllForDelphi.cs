@@ -245,8 +245,7 @@ namespace BmsDll4Delphi
         /// </summary>
         public int getStatusLastException()
         {
-            object fpStatusMessageArray = new object();
-            fpStatusMessageArray = getStatus();
+            getStatus();
             return BmsSdkLib.getFPExceptionLastError();
         }
 
@@ -592,7 +591,7 @@ namespace BmsDll4Delphi
     ///<Date and time of the report> := < Date and time of report generation </returns>
     public string ZRepData()
     {
-        return BmsSdkLib.ZRepData(); ;
+        return BmsSdkLib.ZRepData();
     }
 
     /// <summary>
@@ -665,8 +664,7 @@ namespace BmsDll4Delphi
             List<string> response = new List<string>();
             foreach (Banks item in BmsSdkLib.BanksList)
             {
-                string success = (item.Id) + "," + (item.TerminalId) + "," + (item.Name);
-                response.Add(success);
+                response.Add(item.Id + "," + item.TerminalId + "," + item.Name);
             }
 
             return response.ToArray();
@@ -1430,13 +1428,10 @@ namespace BmsDll4Delphi
 
     public string getFiscalInformation(out UInt32 rcp_num, out UInt32 z_num, out UInt32 eku_num,out string DateTimeLastFiscRec)
     {
-        string returnValue = "";
         // A nonzero SDK result code is returned in place of the out values.
         int result = BmsSdkLib.getFiscalInformation(out rcp_num, out z_num, out eku_num, out DateTimeLastFiscRec); 
         if (result != 0) return result.ToString();
-        returnValue = rcp_num.ToString() + "-" + z_num.ToString() + "-" + eku_num.ToString()+"-"+DateTimeLastFiscRec;
-
-        return returnValue;
+        return rcp_num.ToString() + "-" + z_num.ToString() + "-" + eku_num.ToString()+"-"+DateTimeLastFiscRec;
     }
 
     public string getFactoryNumber()
@@ -1487,8 +1482,7 @@ namespace BmsDll4Delphi
             ean13.ProductCode = "00" + urunNumarasi;
             System.Drawing.Bitmap getImage = ean13.CreateBitmap();
             Image img = new Image();
-            bool returnValue = img.save1bpp(getImage, fileName);
-            if (returnValue == true)
+            if (img.save1bpp(getImage, fileName))
                 saveDevice(fileName, targetDirectory);
 
             return getImage;
