@@ -282,6 +282,8 @@ namespace BmsDll4Delphi
                 else if (responseId == 269) response.Add("[BUSY_TIMEOUT][BUSY_TIMEOUT]");
                 else if (responseId == 270) response.Add("[UNKNOWN_DEVICE][UNKNOWN_DEVICE]");
                 else if (responseId == 271) response.Add("[PORT_NOT_OPEN][PORT_NOT_OPEN]");
+                // Id 272 has no single meaning in this mapping, so both a paper-out entry and a
+                // cover-open entry are reported.
                 else if (responseId == 272) { response.Add("[PrinterNoPaper][Kagit Bitti]");  response.Add("[DeviceCoverOpen][Cihaz Kapaklari Açik]"); }
                 else if (responseId == 273) response.Add("[PrinterLowVoltage][Printer Voltaji Düsük]");
                 else if (responseId == 274) response.Add("[BUSY_PARAMETERS][BUSY_PARAMETERS]");
@@ -323,8 +325,6 @@ namespace BmsDll4Delphi
             if (statusResponse.EEPROM_Err) response.Add("[EEPROM_Err][EEPROM Hatasi]");
             if (statusResponse.EventCoverOpened) response.Add("[EventCoverOpened][Olay Kapagi Açildi]");
             if (statusResponse.Fiscalized) response.Add("[Fiscalized][Mali Cihaz]");
-            // Id 272 has no single meaning in this mapping, so both a paper-out entry and a
-            // cover-open entry are reported.
             if (statusResponse.FiscalMemoryAlmostFull) response.Add("[FiscalMemoryAlmostFull][Mali Hafiza Dolmak üzere]");
             if (statusResponse.FiscalMemoryError) response.Add("[FiscalMemoryError][Mali Hafiza hatasi]");
             if (statusResponse.FiscalMemoryFull) response.Add("[FiscalMemoryFull][Mali Hafiza Doldu]");
@@ -1480,12 +1480,12 @@ namespace BmsDll4Delphi
             Ean13 ean13 = new Ean13();
             ean13.ManufacturerCode = girisYili + UrunGrubu;
             ean13.ProductCode = "00" + urunNumarasi;
-            System.Drawing.Bitmap getImage = ean13.CreateBitmap();
+            System.Drawing.Bitmap barcode = ean13.CreateBitmap();
             Image img = new Image();
-            if (img.save1bpp(getImage, fileName))
+            if (img.save1bpp(barcode, fileName))
                 saveDevice(fileName, targetDirectory);
 
-            return getImage;
+            return barcode;
         }
         catch (Exception ex)
         {
@@ -1557,8 +1557,8 @@ namespace BmsDll4Delphi
             }
 
             // The device path is targetDirectory, then a backslash, then the file's name alone.
-            string strDest1 = targetDirectory +"\\"+ Path.GetFileName(fileToPushToDevice);     
-            BmsSdkLib.fp.SendFile(strDest1, binData);
+            string devicePath = targetDirectory +"\\"+ Path.GetFileName(fileToPushToDevice);     
+            BmsSdkLib.fp.SendFile(devicePath, binData);
 
         }
         catch (Exception ex)
